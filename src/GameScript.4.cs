@@ -811,7 +811,18 @@ public partial class GameScript : MonoBehaviour
 	public enum WhichGame {
 		blockDefense = 0,
 		PvA,
-		WarShowdown
+		WarShowdown,
+		ShipBattles,
+		GameOfWar,
+		Tutorial,
+		PvP
 	}
+
+	// indexes themeParents and themeMaterials
+	public enum LevelTheme { grass, desert, snow, rock }
+
+	public enum BackButtonAction { exitToMainMenu, goToMainMenu, goToWorldSelect, quit, pause, unpause, goToHelpMain, hideHelp }
+
+	public enum BuildForStore { kiwi, google, amazon, samsung }
 
 }

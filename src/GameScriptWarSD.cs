@@ -862,3 +862,23 @@ public int debugBreakOnId = 0;
     {
     }
 }// GameScript
+
+/// <summary>
+/// War Showdown's own scene references, read by GameScript through s_Game.
+/// </summary>
+public class GameScriptWarSD : MonoBehaviour {
+	
+	public static GameScriptWarSD s_Game = null;
+	
+	// unit prefabs: infantry, sniper, grenadier, chopper, tank, artillery
+	public Transform unitGuy, unitGirl, unitGrenadier, unitChopper, unitTank, unitMortarTank;
+	
+	// the enemy's resources and rate
+	public UILabel labelRedCurrentRes, labelRedEnergyRate;
+	
+	public Material unitTarget, unitSelected, unitShadow;
+	
+	void Awake () {
+		s_Game = this;
+	}
+}

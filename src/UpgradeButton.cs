@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// the type of GameScript's selectedUpgradeButton
+public class UpgradeButton : MonoBehaviour {
+}
