@@ -170,10 +170,10 @@ public static class Host {
 				+ " health " + V(u.health.x) + "/" + V(u.health.y) + " at " + V(p.x) + " " + V(p.y) + " " + V(p.z));
 			BoxCollider box = u.GetComponent<BoxCollider>();
 			if (box) p = u.transform.TransformPoint(box.center);	// the body, which a tap hits
-			if (cam) {
-				Vector3 sp = cam.WorldToScreenPoint(p);
+			Vector3 sp = cam ? cam.WorldToScreenPoint(p) : Vector3.zero;
+			if (sp.z > 0 && sp.x >= 0 && sp.x <= Screen.width && sp.y >= 0 && sp.y <= Screen.height)
 				s.Append(" screen " + V(Mathf.Round(sp.x)) + " " + V(Mathf.Round(sp.y)));
-			}
+			else s.Append(" off screen");
 		}
 		// each active panel with its labels (path under the panel = text)
 		foreach (UIPanel panel in Object.FindObjectsOfType(typeof(UIPanel))) {

@@ -16,7 +16,7 @@ public static class Scenes {
 	}
 
 	// ---- builder helpers
-	public static GameObject Obj(string name, Transform parent, float x = 0, float y = 0, float z = 0) {
+	static GameObject Obj(string name, Transform parent, float x = 0, float y = 0, float z = 0) {
 		GameObject go = new GameObject(name);
 		if (parent) go.transform.parent = parent;
 		go.transform.localPosition = new Vector3(x, y, z);
@@ -47,7 +47,7 @@ public static class Scenes {
 		return s;
 	}
 
-	// ---- what both scenes hold: "_Game", "_Conf", "_Quality", the camera object and GameScript's UI
+	// ---- what both scenes hold: "_Game", "_Conf", "_Quality", the world guides, groundIndicator and GameScript's UI
 	static GameScript Game(int levelType, out Transform ui) {
 		Add<LevelConf>("_Conf", null).levelType = levelType;
 		Add<QualityScript>("_Quality", null);
@@ -228,15 +228,15 @@ public static class Scenes {
 		g.moreGamesUi = Panel("panelMoreGames", ui, false);
 
 		// the old difficulty prompt and the startup message: roots of their own, hidden
-		g.askToSetDifficultyUi = Add<UIRoot>("askToSetDifficultyUi", null);
-		Button<ButtonSetAdaptive>("buttonAdaptive", g.askToSetDifficultyUi.transform).uiRoot = g.askToSetDifficultyUi;
-		Button<ButtonSetBalanced>("buttonBalanced", g.askToSetDifficultyUi.transform).uiRoot = g.askToSetDifficultyUi;
-		Button<ButtonSetNoChange>("buttonNoChange", g.askToSetDifficultyUi.transform).uiRoot = g.askToSetDifficultyUi;
-		g.askToSetDifficultyUi.gameObject.SetActive(false);
-		g.startupMessageUi = Add<UIRoot>("startupMessageUi", null);
-		Label("labelMessage", g.startupMessageUi.transform, "What's new");
-		Button<ButtonSetNoChange>("buttonOk", g.startupMessageUi.transform).uiRoot = g.startupMessageUi;
-		g.startupMessageUi.gameObject.SetActive(false);
+		UIRoot ask = g.askToSetDifficultyUi = Add<UIRoot>("askToSetDifficultyUi", null);
+		Button<ButtonSetAdaptive>("buttonAdaptive", ask.transform).uiRoot = ask;
+		Button<ButtonSetBalanced>("buttonBalanced", ask.transform).uiRoot = ask;
+		Button<ButtonSetNoChange>("buttonNoChange", ask.transform).uiRoot = ask;
+		ask.gameObject.SetActive(false);
+		UIRoot msg = g.startupMessageUi = Add<UIRoot>("startupMessageUi", null);
+		Label("labelMessage", msg.transform, "What's new");
+		Button<ButtonSetNoChange>("buttonOk", msg.transform).uiRoot = msg;
+		msg.gameObject.SetActive(false);
 	}
 
 	// ---- "warShowdown": every level; Start loads the layout from a file or generates it
@@ -266,23 +266,21 @@ public static class Scenes {
 		Add<LevelLoader>("_LevelLoader", null).prefabs = new[] { factory, bunker, mortar, home };
 
 		// home bases: the player's at z 2, the enemy's under team2Bases (Start moves it to zMax), wide ones at x +-40
-		Place(home, null, -8, 2, 1);
-		Place(home, null, 8, 2, 1);
 		g.team1WideBases = Obj("team1WideBases", null).transform;
-		Place(home, g.team1WideBases, -40, 2, 1);
-		Place(home, g.team1WideBases, 40, 2, 1);
 		g.team2Bases = Obj("team2Bases", null, 0, 0, 70).transform;
-		Place(home, g.team2Bases, -8, -2, 2);
-		Place(home, g.team2Bases, 8, -2, 2);
 		g.team2WideBases = Obj("team2WideBases", g.team2Bases).transform;
-		Place(home, g.team2WideBases, -40, -2, 2);
-		Place(home, g.team2WideBases, 40, -2, 2);
+		foreach (int x in new[] { -8, 8 }) {
+			Place(home, null, x, 2, 1);
+			Place(home, g.team2Bases, x, -2, 2);
+			Place(home, g.team1WideBases, x * 5, 2, 1);
+			Place(home, g.team2WideBases, x * 5, -2, 2);
+		}
 
 		// the random-level template, inactive until a generated level needs it
 		g.randLevelParent = Obj("randLevelParent", null).transform;
 		ObjectList list = Add<ObjectList>("_rand", g.randLevelParent);
 		list.shipyards = new[] { Place(home, list.transform, 0, 90, 0), Place(home, list.transform, 0, 160, 0) };
-		foreach (Transform y in list.shipyards) y.GetComponent<ShipController>().spawnPoint = false;
+		foreach (Transform y in list.shipyards) y.GetComponent<ShipController>().spawnPoint = false;	// not home bases: taking one ends nothing
 		Transform[] kinds = { factory, factory, bunker, mortar };
 		list.objs = new Transform[12];
 		for (int i = 0; i < 12; i++) list.objs[i] = Place(kinds[i % 4], list.transform, i * 4 - 22, -100, 0);

@@ -306,7 +306,7 @@ public int debugBreakOnId = 0;
     int tapSeqLen2 = 0;
 
     bool finalEnemySent;
-    string endMessage;
+    string endMessage = string.Empty;
     string activeUnitType;
     bool licenseChanged;
 
