@@ -49,14 +49,7 @@ public class ShipController : MonoBehaviour {
 		}
 	}
 
-	void init() {
-		if (mStats == null) {
-			preStart();
-		}
-	}
-
 	public void setLevel(int newLevel) {
-		init();
 		level = Mathf.Clamp(newLevel, 1, maxLevel);
 		// health, fire rate (and capture speed for units) grow with level; a structure pays more
 		float oldMax = mStats.health.y;
