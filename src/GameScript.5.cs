@@ -729,7 +729,7 @@ public partial class GameScript : MonoBehaviour {
                 return; //cant even buy basic unit
             }
 				
-			timeSinceSpawn1 = 0.0f;
+			timeSinceSpawn2 = 0.0f;
 				
 			Transform unitPrefab;			
             int unitLevel = 1;

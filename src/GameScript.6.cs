@@ -217,7 +217,18 @@ public partial class GameScript : MonoBehaviour
 	}
 
 	public void nextLevelButtonPressed() {
-		PlayerPrefs.SetInt("levelNum", PlayerPrefs.GetInt("levelNum", 0) + 1);
+		// after a world's last level comes the next world's first; after the last world's, the menu
+		int w = System.Array.IndexOf(worldPrefixes, levelPrefix);
+		if (w > -1 && levelNum >= worldLevelCounts[w]) {
+			if (w + 1 == worldPrefixes.Length) {
+				loadMainMenu();
+				return;
+			}
+			PlayerPrefs.SetString("levelPrefix", worldPrefixes[w + 1]);
+			PlayerPrefs.SetInt("levelNum", 1);
+		} else {
+			PlayerPrefs.SetInt("levelNum", PlayerPrefs.GetInt("levelNum", 0) + 1);
+		}
 		loadSceneLoader();
 	}
 

@@ -245,6 +245,15 @@ public class JobTests2 {
 		G.Do("send _Game notifyTeamWon 1", "wait 5", "send _Game nextLevelButtonPressed", "wait 0.2");
 		Assert.True(G.Logged("wsdA02"));
 		Assert.Equal(2, PlayerPrefs.GetInt("levelNum"));
+		// Next after a world's last level: the next world's first; after the last world's, the menu
+		G.Level("wsdA", 3);
+		G.Do("send _Game notifyTeamWon 1", "wait 5", "send _Game nextLevelButtonPressed", "wait 0.2");
+		Assert.True(G.Logged("wsdB01"));
+		Assert.True(G.Active("themedesert"));
+		Assert.False(G.Logged("Level file not found"));
+		G.Level("wsdrandB", 40);
+		G.Do("send _Game notifyTeamWon 1", "wait 5", "send _Game nextLevelButtonPressed", "wait 0.2");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
 	static void WonAndLeaving(int counted) {

@@ -88,6 +88,16 @@ public class RuleTests {
 	}
 
 	[Fact]
+	public void Enemy_spawn_leaves_the_players_next_tap_working() {
+		G.Level("wsdA", 2);
+		G.Game.energy[0] = G.Game.energy[1] = 1000;
+		Call("spawnShip2", 0f, 70f);
+		Assert.Single(JobTests2.Units(2));
+		G.Do(G.Tap(new Vector3(0, 0, 4)));
+		Assert.Single(JobTests2.Units(1));
+	}
+
+	[Fact]
 	public void IsTooCloseToFeature_keeps_ten_from_pieces_and_twenty_from_others() {
 		G.Level("wsdA", 1);
 		// the random template: shipyards at z 90 and 160, a row of pieces 4 apart at z -100
