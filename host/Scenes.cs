@@ -41,6 +41,20 @@ public static class Scenes {
 	static T Button<T>(string name, Transform parent) where T : Component {
 		return Button(name, parent).gameObject.AddComponent<T>();
 	}
+	// NGUI's button message: a click sends method to target
+	static T Send<T>(T button, GameObject target, string method) where T : Component {
+		UIButtonMessage m = button.gameObject.AddComponent<UIButtonMessage>();
+		m.target = target;
+		m.functionName = method;
+		return button;
+	}
+	// NGUI's button activate: a click shows (state true) or hides target
+	static T Show<T>(T button, Transform target, bool state) where T : Component {
+		UIButtonActivate a = button.gameObject.AddComponent<UIButtonActivate>();
+		a.target = target.gameObject;
+		a.state = state;
+		return button;
+	}
 	static UISprite Sprite(string name, Transform parent, bool active = true) {
 		UISprite s = Add<UISprite>(name, parent);
 		s.gameObject.SetActive(active);
@@ -88,12 +102,12 @@ public static class Scenes {
 		sd.labelRedCurrentRes = Label("labelRedResources", p);
 		sd.labelRedEnergyRate = Label("labelRedEnergyRate", p);
 		g.pauseButton = Button<ButtonPause>("buttonPause", p).GetComponent<UIButton>();
-		g.fastForwardButton = Button("buttonFastForward", p);	// send _Game fastForwardButtonPressed
-		Button("buttonZoomIn", p);	// send _Game zoomInButtonPressed
-		Button("buttonZoomOut", p);	// send _Game zoomOutButtonPressed
+		g.fastForwardButton = Send(Button("buttonFastForward", p), go, "fastForwardButtonPressed");
+		Send(Button("buttonZoomIn", p), go, "zoomInButtonPressed");
+		Send(Button("buttonZoomOut", p), go, "zoomOutButtonPressed");
 		g.notificationLabel = Label("labelNotification", p);
 		g.hintLabelInGame = Label("labelTutorial", p);
-		g.tutorialNextButton = Button("buttonTutorialNext", p);	// send _Game nextTutorialStepButtonPressed
+		g.tutorialNextButton = Send(Button("buttonTutorialNext", p), go, "nextTutorialStepButtonPressed");
 		g.tutorialNextButton.gameObject.AddComponent<UIAnchor>();
 		g.tutorialBackdrop = Sprite("tutorialBackdrop", p).transform;
 		g.tutorialBackdrop2 = Sprite("tutorialBackdrop2", p).transform;
@@ -102,35 +116,35 @@ public static class Scenes {
 		Transform n = Panel("newUi", ui);
 		g.newUi = n;
 		g.unitButtonsPanel = Obj("unitButtonsPanel", n);
-		g.unitPanelButtonIcon = Sprite("icon", Button("buttonUnits", n).transform);	// send _Game showHideUnitButtons
+		g.unitPanelButtonIcon = Sprite("icon", Send(Button("buttonUnits", n), go, "showHideUnitButtons").transform);
 		Button<ButtonOrder>("buttonRetreat", n).order = Order.retreat;
 		Button<ButtonOrder>("buttonHold", n).order = Order.hold;
 		Button<ButtonOrder>("buttonAdvance", n).order = Order.advance;
-		g.buttonCancel = Button("buttonCancel", n).transform;	// send _Game deselectAllUnitsResetShadow
+		g.buttonCancel = Send(Button("buttonCancel", n), go, "deselectAllUnitsResetShadow").transform;
 		g.buttonCancel.gameObject.SetActive(false);
-		g.resourceUpgradeIcon = Sprite("icon", Button("buttonUpgrade", n).transform);	// send _Game buttonUpgradeResourceStructure
+		g.resourceUpgradeIcon = Sprite("icon", Send(Button("buttonUpgrade", n), go, "buttonUpgradeResourceStructure").transform);
 
 		p = Panel("panelPause", ui);
 		g.panelPause = p.GetComponent<UIPanel>();
-		Button<ButtonUnPause>("buttonResume", p);	// with send _Game unpause
+		Send(Button<ButtonUnPause>("buttonResume", p), go, "unpause");
 		Button<ButtonRestart>("buttonRestart", p);
-		Button("buttonMenu", p);	// send _Game loadMainMenu
-		Button("buttonHelp", p);	// send _Game showHelpPanel
+		Send(Button("buttonMenu", p), go, "loadMainMenu");
+		Send(Button("buttonHelp", p), go, "showHelpPanel");
 
 		p = Panel("panelEndLevel", ui);
 		g.panelEndLevel = p.GetComponent<UIPanel>();
 		g.labelEndLevelMessage = Label("labelEndLevelMessage", p);
 		g.labelEndLevelMessage2 = Label("labelEndLevelMessage2", p);
-		g.nextLevelButton = Button("buttonNextLevel", p);	// send _Game nextLevelButtonPressed
+		g.nextLevelButton = Send(Button("buttonNextLevel", p), go, "nextLevelButtonPressed");
 		Button<ButtonRestart>("buttonRestart", p);
-		Button("buttonMenu", p);	// send _Game loadMainMenu
+		Send(Button("buttonMenu", p), go, "loadMainMenu");
 
 		p = Panel("panelHint", ui);
 		g.panelHint = p.GetComponent<UIPanel>();
 		g.hintLabel = Label("hintLabel", p);
-		g.hintButton = Button("hintButton", p);	// send _Game hintButtonPressed
-		g.confirmButton1 = Button("confirmButton1", p);	// send _Game confirmDialogYes
-		g.confirmButton2 = Button("confirmButton2", p);	// send _Game confirmDialogNo
+		g.hintButton = Send(Button("hintButton", p), go, "hintButtonPressed");
+		g.confirmButton1 = Send(Button("confirmButton1", p), go, "confirmDialogYes");
+		g.confirmButton2 = Send(Button("confirmButton2", p), go, "confirmDialogNo");
 
 		g.panelPreview = Panel("panelPreview", ui).GetComponent<UIPanel>();
 		p = Panel("panelDifficulty", ui);
@@ -143,21 +157,28 @@ public static class Scenes {
 		fb.labelMessage = Label("labelMessage", p);
 		fb.buttonYes = Button("buttonYes", p);
 		fb.buttonYes.gameObject.AddComponent<ButtonYes>();
-		fb.buttonNo = Button("buttonNo", p);	// send panelFeedback ButtonNoPressed
+		fb.buttonNo = Send(Button("buttonNo", p), p.gameObject, "ButtonNoPressed");
 		fb.buttonNever = Button("buttonNever", p);
 		fb.buttonNever.gameObject.AddComponent<ButtonNoAsk>();
-		fb.shareButton = Button("shareButton", p);	// send panelFeedback ButtonSharePressed
+		fb.shareButton = Send(Button("shareButton", p), p.gameObject, "ButtonSharePressed");
 
 		g.trialPanel = Panel("panelTrial", ui).GetComponent<UIPanel>();
 		g.trialButton = Button("buttonTrial", ui);
 		g.unlockUnitPrompt = Panel("panelUnlockUnit", ui, false);
+		Label("labelMessage", g.unlockUnitPrompt, "You have 2 Unlock-Points!\nTap a locked unit's button to unlock it now");
 
-		// help: Start leaves it hidden, showHelpPanel opens it
+		// help: Start leaves it hidden, showHelpPanel opens it; a page button shows its page, Done goes back or closes
 		g.helpPanel = Panel("helpPanel", ui, false);
 		g.helpPanelMain = Panel("helpPanelMain", g.helpPanel);
 		g.helpPanelBasics = Panel("helpPanelBasics", g.helpPanel);
 		g.helpPanelAdvanced = Panel("helpPanelAdvanced", g.helpPanel);
 		g.helpPanelUnits = Panel("helpPanelUnits", g.helpPanel);
+		foreach (Transform page in new[] { g.helpPanelBasics, g.helpPanelAdvanced, g.helpPanelUnits }) {
+			string name = page.name.Substring(9);
+			Send(Show(Show(Button("button" + name, g.helpPanelMain), page, true), g.helpPanelMain, false), go, "showHelp" + name);
+		}
+		foreach (Transform page in new[] { g.helpPanelMain, g.helpPanelBasics, g.helpPanelAdvanced, g.helpPanelUnits })
+			Send(Button("buttonDone", page), go, "helpPanelDonePressed");
 		return g;
 	}
 
@@ -178,9 +199,10 @@ public static class Scenes {
 		ButtonCamNode play = Button<ButtonCamNode>("buttonPlay", m);
 		play.node = g.worldSelectNode;
 		play.backAction = GameScript.BackButtonAction.goToMainMenu;
-		g.skirmishButton = Button("buttonSkirmish", m).transform;	// send _Game showSkirmishModeFrontEndUi
-		g.moreGamesButton = Button("buttonMoreGames", m).transform;	// send _Game showMoreGames
-		Button("buttonHelp", m);	// send _Game showHelpPanel
+		g.skirmishButton = Send(Button("buttonSkirmish", m), g.gameObject, "showSkirmishModeFrontEndUi").transform;
+		g.moreGamesButton = Send(Button("buttonMoreGames", m), g.gameObject, "showMoreGames").transform;
+		Send(Button("buttonHelp", m), g.gameObject, "showHelpPanel");
+		g.inSettingsPanel = true;	// the settings stand on the main menu, where their secret taps count
 		Button<ButtonTwitter>("buttonTwitter", m);
 		Button<ButtonViewHelp>("buttonViewHelp", m);
 		Button<ButtonUnlockAll>("buttonUnlockAll", m);
@@ -211,7 +233,7 @@ public static class Scenes {
 			b.node = node;
 			b.backAction = GameScript.BackButtonAction.goToWorldSelect;
 			if (w == 1) continue;
-			Transform lockT = Sprite("lockWorld" + w, ws).transform;
+			Transform lockT = Sprite("lockWorld" + w, ui).transform;	// beside the panel, which a camera node shows whole
 			UIButton wb = b.GetComponent<UIButton>();
 			if (w == 2) { g.lockWorld2 = lockT; g.panelWorld2 = panel; g.world2Button = wb; }
 			if (w == 3) { g.lockWorld3 = lockT; g.panelWorld3 = panel; g.world3Button = wb; }
@@ -224,8 +246,9 @@ public static class Scenes {
 		g.skirmishModeFrontEndUi = sk;
 		foreach (string s in new[] { "small", "wide", "narrow", "medium", "large", "random" })
 			Button<ButtonSkirmishSize>(s, sk).size = s;
-		Button("buttonClose", sk);	// send _Game hideSkirmishModeFrontEndUi
+		Send(Button("buttonClose", sk), g.gameObject, "hideSkirmishModeFrontEndUi");
 		g.moreGamesUi = Panel("panelMoreGames", ui, false);
+		Show(Button("buttonClose", g.moreGamesUi), g.moreGamesUi, false);
 
 		// the old difficulty prompt and the startup message: roots of their own, hidden
 		UIRoot ask = g.askToSetDifficultyUi = Add<UIRoot>("askToSetDifficultyUi", null);

@@ -58,3 +58,23 @@ public static class NGUITools {
 		return go;
 	}
 }
+
+// A button's message: a click sends functionName to target.
+public class UIButtonMessage : MonoBehaviour {
+	public GameObject target;
+	public string functionName;
+
+	void OnClick() {
+		if (target) target.SendMessage(functionName, SendMessageOptions.DontRequireReceiver);
+	}
+}
+
+// A button that shows (state true) or hides target on a click.
+public class UIButtonActivate : MonoBehaviour {
+	public GameObject target;
+	public bool state = true;
+
+	void OnClick() {
+		if (target) target.SetActive(state);
+	}
+}

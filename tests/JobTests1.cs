@@ -31,7 +31,7 @@ public class JobTests1 {
 		Assert.Equal("High", PlayerPrefs.GetString("quality2"));
 		// a fresh install: worlds 2-4 locked, no skirmish, no more-games screen
 		foreach (int w in new[] { 2, 3, 4 }) {
-			Assert.True(Host.Find("panelWorldSelect/lockWorld" + w).activeSelf);
+			Assert.True(G.Active("lockWorld" + w));
 			Assert.False(Host.Find("panelWorldSelect/buttonWorld" + w).GetComponent<UIButton>().isEnabled);
 		}
 		Assert.False(G.Active("buttonSkirmish"));
@@ -45,12 +45,16 @@ public class JobTests1 {
 		G.Do("send _Game loadMainMenu", "wait 1");
 		Assert.Equal(9, PlayerPrefs.GetInt("timesMainMenuLoaded"));
 		Assert.True(G.Active("panelMoreGames"));
+		G.Do("click panelMoreGames/buttonClose");
+		Assert.False(G.Active("panelMoreGames"));
 		Assert.True(G.Active("buttonSkirmish"));
 		Assert.True(Host.Find("panelWorldSelect/buttonWorld2").GetComponent<UIButton>().isEnabled);
 		Assert.True(Host.Find("panelWorldSelect/buttonWorld3").GetComponent<UIButton>().isEnabled);
 		Assert.False(Host.Find("panelWorldSelect/buttonWorld4").GetComponent<UIButton>().isEnabled);
-		Assert.False(Host.Find("panelWorldSelect/lockWorld2").activeSelf);
-		Assert.True(Host.Find("panelWorldSelect/lockWorld4").activeSelf);
+		G.Do("click buttonPlay");	// the world select shows the lock of the closed world alone
+		Assert.True(G.Active("panelWorldSelect") && G.Active("lockWorld4"));
+		Assert.False(G.Active("lockWorld2") || G.Active("lockWorld3"));
+		G.Do("key Escape", "wait 1");
 
 		Assert.False(Engine.quitRequested);
 		G.Do("key Escape");
@@ -186,8 +190,8 @@ public class JobTests1 {
 		var sizes = new Dictionary<string, Vector2> { { "small", new Vector2(20, 70) }, { "wide", new Vector2(55, 70) },
 			{ "narrow", new Vector2(20, 210) }, { "medium", new Vector2(55, 70) }, { "large", new Vector2(55, 210) } };
 		foreach (var s in sizes) {
-			G.Menu(() => PlayerPrefs.SetInt("levelsPlayedwsdA", 1));
-			G.Do("send _Game showSkirmishModeFrontEndUi", "click panelSkirmish/" + s.Key, "wait 0.5");
+			G.Menu(() => { PlayerPrefs.SetInt("levelsUnlockedfirst", 1); PlayerPrefs.SetInt("levelsPlayedwsdA", 1); });
+			G.Do("click buttonSkirmish", "click panelSkirmish/" + s.Key, "wait 0.5");
 			Assert.Equal("warShowdown", Application.loadedLevelName);
 			Assert.Equal(s.Value, new Vector2(G.Game.xMax, G.Game.zMax));
 			Assert.Equal(s.Value.y - 2, GameUnit.mList.Where(u => u.team == 2 && u.mCtrl.spawnPoint).Max(u => u.transform.position.z));
@@ -300,7 +304,7 @@ public class JobTests1 {
 		// cancel clears a selection
 		G.Do(G.Tap(b), "wait 0.2");
 		Assert.Single(G.Game.selectedUnits);
-		G.Do("send _Game deselectAllUnitsResetShadow");
+		G.Do("click buttonCancel");
 		Assert.Empty(G.Game.selectedUnits);
 		Assert.False(G.Active("newUi/buttonCancel"));
 		Assert.Same(sd.unitShadow, Shadow(b));
@@ -333,12 +337,16 @@ public class JobTests1 {
 
 	[Fact]
 	public void Unlocking_a_unit_asks_and_spends_points() {
-		G.Level("wsdA", 2, prefs: () => PlayerPrefs.SetInt("unlockPoints", 1));
+		// exactly two points and the sniper locked: the prompt, once
+		G.Level("wsdA", 2, prefs: () => PlayerPrefs.SetInt("unlockPoints", 2));
+		Assert.True(G.Active("panelUnlockUnit"));
+		Assert.Contains("Tap a locked unit's button to unlock it", G.Text("panelUnlockUnit/labelMessage"));
+		PlayerPrefs.SetInt("unlockPoints", 1);
 		G.Do("click " + Btn("sniper"));
 		Assert.True(G.Active("panelHint"));
 		Assert.Contains("You have 1 Unlock-Points", G.Text("panelHint/hintLabel"));
 		Assert.Equal(0f, Time.timeScale);
-		G.Do("send _Game hintButtonPressed");
+		G.Do("click hintButton");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(G.Active(Btn("sniper", "lockedIcon")));
 
@@ -347,7 +355,8 @@ public class JobTests1 {
 		Assert.StartsWith("Do you want to pay 2 Unlock-Points", G.Text("panelHint/hintLabel"));
 		Assert.True(G.Active("panelHint/confirmButton1"));
 		Assert.Equal(0f, Time.timeScale);
-		G.Do("send _Game confirmDialogYes", "wait 0.1");
+		Assert.False(G.Active("panelUnlockUnit"));
+		G.Do("click confirmButton1", "wait 0.1");
 		Assert.False(G.Active("panelHint"));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(1, PlayerPrefs.GetInt("unlockPoints"));
@@ -373,7 +382,7 @@ public class JobTests1 {
 			Assert.True(G.Active("panelHint"));
 			Assert.Contains(h.Item2, G.Text("panelHint/hintLabel"));
 			Assert.Equal(0f, Time.timeScale);
-			G.Do("send _Game hintButtonPressed", "wait 0.2");
+			G.Do("click hintButton", "wait 0.2");
 			Assert.Equal(1f, Time.timeScale);
 			G.Game.energy[0] = h.Item1;
 			G.Do("wait 1");
@@ -390,7 +399,7 @@ public class JobTests1 {
 		Assert.Equal("-200", G.Text("labelNotification"));
 		Assert.Equal("25/s", G.Text("labelEnergyRate"));
 		float e = G.Game.energy[0];
-		G.Do("send _Game buttonUpgradeResourceStructure");
+		G.Do("click buttonUpgrade");
 		Assert.InRange(e - G.Game.energy[0], 199, 200);
 		G.Do("wait 0.2");
 		Assert.Equal(2, bases[0].mCtrl.level);

@@ -64,14 +64,14 @@ public class JobTests2 {
 		Assert.Equal(0, Time.timeScale);
 		Assert.True(G.Active("panelPause"));
 		Assert.False(G.Active("newUi"));
-		G.Do("click panelPause/buttonResume", "send _Game unpause");
+		G.Do("click panelPause/buttonResume");
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(G.Active("panelPause"));
 		Assert.True(G.Active("newUi"));
 		// normal -> fast -> slow -> normal
 		float[] steps = { 2, 0.5f, 1 };
 		foreach (float step in steps) {
-			G.Do("send _Game fastForwardButtonPressed");
+			G.Do("click buttonFastForward");
 			Assert.Equal(step, Time.timeScale);
 		}
 	}
@@ -88,9 +88,9 @@ public class JobTests2 {
 		G.Do("drag 4000 4000");
 		Assert.Equal(new Vector3(-15, 30, -15.5f), cam.position);
 		// zoom in moves ahead along the view while above 15 high
-		G.Do("send _Game zoomInButtonPressed", "send _Game zoomInButtonPressed");
+		G.Do("click buttonZoomIn", "click buttonZoomIn");
 		Assert.Equal(14.68f, cam.position.y, 2);
-		G.Do("send _Game zoomInButtonPressed");
+		G.Do("click buttonZoomIn");
 		Assert.Equal(14.68f, cam.position.y, 2);
 		// the wheel zooms out while below 40 high; the depth bounds follow the zoom
 		for (int i = 0; i < 5; i++) { Input.scrollWheel = -1; Engine.Step(); }
@@ -106,23 +106,28 @@ public class JobTests2 {
 	[Fact]
 	public void Help_opens_pages_set_the_way_back_done_and_escape_close() {
 		G.Menu();
-		G.Do("send _Game showHelpPanel");
+		G.Do("click panelMainMenu/buttonHelp");
 		Assert.True(G.Active("helpPanel") && G.Active("helpPanelMain"));
 		Assert.False(G.Active("helpPanelBasics"));
 		Assert.True(Camera.main.farClipPlane < 1);
-		G.Do("send _Game showHelpUnits");
+		G.Do("click helpPanelMain/buttonUnits");	// a page button opens its page in the main page's place
+		Assert.True(G.Active("helpPanelUnits"));
+		Assert.False(G.Active("helpPanelMain"));
 		Assert.Equal(GameScript.BackButtonAction.goToHelpMain, GameScript.backButtonAction);
-		G.Do("send _Game helpPanelDonePressed");	// Done on a page: back to the main page
-		Assert.True(G.Active("helpPanel"));
+		G.Do("click buttonDone");	// Done on a page: back to the main page
+		Assert.True(G.Active("helpPanelMain"));
+		Assert.False(G.Active("helpPanelUnits"));
 		Assert.Equal(GameScript.BackButtonAction.hideHelp, GameScript.backButtonAction);
-		G.Do("send _Game showHelpBasics", "key Escape");	// so does Escape
-		Assert.True(G.Active("helpPanel"));
-		G.Do("send _Game helpPanelDonePressed");
+		G.Do("click buttonBasics");
+		Assert.True(G.Active("helpPanelBasics"));
+		G.Do("key Escape");	// so does Escape
+		Assert.True(G.Active("helpPanelMain"));
+		G.Do("click buttonDone");
 		Assert.False(G.Active("helpPanel"));
 		Assert.Equal(150, Camera.main.farClipPlane);
 		// in a level, from the pause panel: Escape closes help back to the pause panel
 		G.Level("wsdA", 1);
-		G.Do("key Escape", "send _Game showHelpPanel");	// the pause panel's help button
+		G.Do("key Escape", "click panelPause/buttonHelp");
 		Assert.True(G.Active("helpPanel"));
 		Assert.False(G.Active("panelPause"));
 		G.Do("key Escape");
@@ -134,11 +139,11 @@ public class JobTests2 {
 	[Fact]
 	public void Hints_once_per_install_force_always_level_hint_on_first_play_ok_restores() {
 		G.Level("wsdA", 2, 3, true, SeenHints);
-		G.Do("send _Game fastForwardButtonPressed", "send _Game fastForwardButtonPressed", "wait 3");
+		G.Do("click buttonFastForward", "click buttonFastForward", "wait 3");
 		Assert.True(G.Active("panelHint"));
 		Assert.StartsWith("Factories you capture", G.Text("hintLabel"));
 		Assert.Equal(0, Time.timeScale);
-		G.Do("send _Game hintButtonPressed");
+		G.Do("click hintButton");
 		Assert.False(G.Active("panelHint"));
 		Assert.Equal(0.5f, Time.timeScale);
 		Assert.True(G.Active("newUi"));
@@ -146,16 +151,16 @@ public class JobTests2 {
 		G.Do("click buttonHold");
 		Assert.True(G.Active("panelHint"));
 		Assert.StartsWith("These three buttons", G.Text("hintLabel"));
-		G.Do("send _Game hintButtonPressed", "click buttonHold");
+		G.Do("click hintButton", "click buttonHold");
 		Assert.False(G.Active("panelHint"));
 		// "force" always: a locked unit's button, twice
 		G.Do("click sniper");
 		Assert.StartsWith("You don't have enouch", G.Text("hintLabel"));
-		G.Do("send _Game hintButtonPressed", "click sniper");
+		G.Do("click hintButton", "click sniper");
 		Assert.True(G.Active("panelHint"));
-		G.Do("send _Game hintButtonPressed");
+		G.Do("click hintButton");
 		// a notification hides after its time
-		G.Do("send _Game fastForwardButtonPressed", "wait 0.2", "tap 640 360");	// at normal speed again
+		G.Do("click buttonFastForward", "wait 0.2", "tap 640 360");	// at normal speed again
 		Assert.True(G.Active("labelNotification"));
 		Assert.Equal("-100", G.Text("labelNotification"));
 		G.Do("wait 1.6");
@@ -174,12 +179,12 @@ public class JobTests2 {
 		Assert.StartsWith("Welcome commander!", G.Text("labelTutorial"));
 		Assert.True(G.Active("buttonTutorialNext"));
 		Assert.False(G.Active("buttonPause"));
-		G.Do("send _Game nextTutorialStepButtonPressed");
+		G.Do("click buttonTutorialNext");
 		Assert.StartsWith("Drag up and down", G.Text("labelTutorial"));
 		Assert.True(G.Active("Tut1/arrow"));
 		G.Do("drag 0 -100", "drag 0 100", "wait 1");
 		Assert.StartsWith("Both teams resources", G.Text("labelTutorial"));
-		G.Do("send _Game nextTutorialStepButtonPressed");
+		G.Do("click buttonTutorialNext");
 		Assert.Equal(100, G.Game.energy[0]);
 		Assert.True(G.Active("Tut2/arrow"));
 		G.Do("wait 0.2", "tap 640 360");
@@ -193,13 +198,13 @@ public class JobTests2 {
 		Assert.Equal(2, home.mCtrl.level);
 		Assert.Equal(0, G.Game.energy[0]);
 		Assert.StartsWith("This level 2 base", G.Text("labelTutorial"));
-		G.Do("send _Game nextTutorialStepButtonPressed", "wait 0.1");
+		G.Do("click buttonTutorialNext", "wait 0.1");
 		Assert.StartsWith("Once you get 500", G.Text("labelTutorial"));
-		G.Do("send _Game nextTutorialStepButtonPressed");
+		G.Do("click buttonTutorialNext");
 		Assert.StartsWith("Scroll up", G.Text("labelTutorial"));
 		G.Do("drag 0 -440");	// the view 66 ahead: within 18 of the enemy's edge
 		Assert.StartsWith("This is your enemy's home base", G.Text("labelTutorial"));
-		G.Do("send _Game nextTutorialStepButtonPressed", "send _Game nextTutorialStepButtonPressed");
+		G.Do("click buttonTutorialNext", "click buttonTutorialNext");
 		Assert.StartsWith("Start by recruiting", G.Text("labelTutorial"));
 		G.Do("wait 0.2", "tap 640 360");
 		Assert.Equal("The battle begins!", G.Text("labelTutorial"));
@@ -242,23 +247,23 @@ public class JobTests2 {
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		// Next level
 		G.Level("wsdA", 1);
-		G.Do("send _Game notifyTeamWon 1", "wait 5", "send _Game nextLevelButtonPressed", "wait 0.2");
+		G.Do("send _Game notifyTeamWon 1", "wait 5", "click buttonNextLevel", "wait 0.2");
 		Assert.True(G.Logged("wsdA02"));
 		Assert.Equal(2, PlayerPrefs.GetInt("levelNum"));
 		// Next after a world's last level: the next world's first; after the last world's, the menu
 		G.Level("wsdA", 3);
-		G.Do("send _Game notifyTeamWon 1", "wait 5", "send _Game nextLevelButtonPressed", "wait 0.2");
+		G.Do("send _Game notifyTeamWon 1", "wait 5", "click buttonNextLevel", "wait 0.2");
 		Assert.True(G.Logged("wsdB01"));
 		Assert.True(G.Active("themedesert"));
 		Assert.False(G.Logged("Level file not found"));
 		G.Level("wsdrandB", 40);
-		G.Do("send _Game notifyTeamWon 1", "wait 5", "send _Game nextLevelButtonPressed", "wait 0.2");
+		G.Do("send _Game notifyTeamWon 1", "wait 5", "click buttonNextLevel", "wait 0.2");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
 	static void WonAndLeaving(int counted) {
 		G.Level("wsdA", 1, prefs: () => PlayerPrefs.SetInt("levelSinceFeedbackPrompt", counted));
-		G.Do("send _Game notifyTeamWon 1", "wait 5", "send _Game nextLevelButtonPressed");
+		G.Do("send _Game notifyTeamWon 1", "wait 5", "click buttonNextLevel");
 	}
 
 	[Fact]
@@ -275,7 +280,7 @@ public class JobTests2 {
 		Assert.True(G.Logged("scene SceneLoader"));
 
 		WonAndLeaving(5);
-		G.Do("send panelFeedback ButtonNoPressed");
+		G.Do("click buttonNo");
 		Assert.StartsWith("Sorry.", G.Text("labelMessage"));
 		G.Do("click buttonYes");
 		Assert.True(G.Logged("open url mailto:feedback@studio.example?subject=WAR_Showdown"));
@@ -290,7 +295,7 @@ public class JobTests2 {
 		foreach (bool enabled in new[] { false, true }) {
 			G.Level("wsdA", 1, prefs: () => { PlayerPrefs.SetString("feedback", "never"); PlayerPrefs.SetInt("levelSinceSharedPrompt", 7); });
 			G.Game.sharingEnabled = enabled;
-			G.Do("send _Game notifyTeamWon 1", "wait 5", "send _Game nextLevelButtonPressed");
+			G.Do("send _Game notifyTeamWon 1", "wait 5", "click buttonNextLevel");
 			Assert.Equal(enabled, G.Active("shareButton"));
 			Assert.Equal(enabled ? 0 : 7, PlayerPrefs.GetInt("levelSinceSharedPrompt"));
 		}
@@ -314,7 +319,6 @@ public class JobTests2 {
 		Assert.Null(Host.Find("buttonUnlockAll"));	// not in a release build
 		// the secret: more than twenty taps alternating at the left and right edges of the settings toggle it and reload
 		foreach (int mode in new[] { 1, 0 }) {
-			G.Game.inSettingsPanel = true;	// as the settings' scene sets it
 			for (int i = 0; i < 21; i++) G.Do("wait 0.1", i % 2 == 0 ? "tap 50 360" : "tap 1230 360");
 			G.Do("wait 0.1");
 			Assert.Equal(mode, PlayerPrefs.GetInt("debugMode"));

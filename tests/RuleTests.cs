@@ -156,7 +156,7 @@ public class RuleTests {
 	[Fact]
 	public void BackButton_table_help_quit_exit_and_tutorial() {
 		G.Menu();
-		G.Do("send _Game showHelpPanel", "key Escape");
+		G.Do("click panelMainMenu/buttonHelp", "key Escape");
 		Assert.False(G.Active("helpPanel"));
 		Assert.Equal(GameScript.BackButtonAction.quit, GameScript.backButtonAction);
 		G.Do("key Escape");
