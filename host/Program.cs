@@ -21,6 +21,8 @@ public static class Host {
 			string r = Command(line);
 			if (r != "") System.Console.WriteLine(r);
 		}
+		// the engine writes the prefs when the program ends: quit, the end of input or Application.Quit
+		PlayerPrefs.Save();
 	}
 
 	// runs one command line; returns what it has to say (show, prefs, a skipped click, an error)
@@ -48,7 +50,14 @@ public static class Host {
 			if (!go.activeInHierarchy) return "skip click " + rest + ": inactive";
 			UIButton b = go.GetComponent<UIButton>();
 			if (b && !b.isEnabled) return "skip click " + rest + ": disabled";
+			// a button's tap is a touch too: held for 6 frames (0.2 s), then the click, then the release that the touch plug-in gets
+			Vector2 at = new Vector2(Screen.width / 2, Screen.height / 2);
+			for (int i = 0; i < 6; i++) {
+				Input.SetTouches(new Touch(at, i == 0 ? TouchPhase.Began : TouchPhase.Stationary));
+				Engine.Step();
+			}
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			Gesture.RaiseMouse1Up(at);
 			return Frame();
 		case "send":	// send PATH MESSAGE [ARG]; the path may hold spaces
 			go = FindPrefix(w, 1, out k);
@@ -59,14 +68,25 @@ public static class Host {
 		case "tap":
 			Gesture.RaiseMouse1Up(new Vector2(Num(w[1]), Num(w[2])));
 			return Frame();
-		case "drag":	// from the screen's centre over 8 frames, then the release that ends it (no tap)
+		case "drag":	// from the screen's centre over 8 frames, one touch held at its point, then the release that ends it (no tap)
 			Vector2 pos = new Vector2(Screen.width / 2, Screen.height / 2), by = new Vector2(Num(w[1]), Num(w[2])) / 8;
 			for (int i = 0; i < 8; i++) {
 				pos += by;
 				Gesture.RaiseDragging(new DragInfo(pos, by));
+				Input.SetTouches(new Touch(pos, i == 0 ? TouchPhase.Began : TouchPhase.Moved));
 				Engine.Step();
 			}
 			Gesture.RaiseMouse1Up(pos);
+			return Frame();
+		case "box":	// two touches held at these points for 5 frames, then lifted
+			for (int i = 0; i < 5; i++) {
+				TouchPhase ph = i == 0 ? TouchPhase.Began : TouchPhase.Stationary;
+				Input.SetTouches(new Touch(new Vector2(Num(w[1]), Num(w[2])), ph), new Touch(new Vector2(Num(w[3]), Num(w[4])), ph));
+				Engine.Step();
+			}
+			return Frame();
+		case "wheel":	// the mouse wheel turned by DELTA for one frame
+			Input.scrollWheel = Num(w[1]);
 			return Frame();
 		case "key":
 			Input.PressKey((KeyCode)System.Enum.Parse(typeof(KeyCode), rest, true));

@@ -102,12 +102,13 @@ public static class Scenes {
 		sd.labelRedCurrentRes = Label("labelRedResources", p);
 		sd.labelRedEnergyRate = Label("labelRedEnergyRate", p);
 		g.pauseButton = Button<ButtonPause>("buttonPause", p).GetComponent<UIButton>();
-		g.fastForwardButton = Send(Button("buttonFastForward", p), go, "fastForwardButtonPressed");
+		// the level's buttons that leave time running tell the game, so their touch's release is no tap
+		g.fastForwardButton = Send(Send(Button("buttonFastForward", p), go, "fastForwardButtonPressed"), go, "buttonPressed");
 		Send(Button("buttonZoomIn", p), go, "zoomInButtonPressed");
 		Send(Button("buttonZoomOut", p), go, "zoomOutButtonPressed");
 		g.notificationLabel = Label("labelNotification", p);
 		g.hintLabelInGame = Label("labelTutorial", p);
-		g.tutorialNextButton = Send(Button("buttonTutorialNext", p), go, "nextTutorialStepButtonPressed");
+		g.tutorialNextButton = Send(Button("buttonTutorialNext", p), go, "nextTutorialStepButtonPressed");	// the steps after it drop its release
 		g.tutorialNextButton.gameObject.AddComponent<UIAnchor>();
 		g.tutorialBackdrop = Sprite("tutorialBackdrop", p).transform;
 		g.tutorialBackdrop2 = Sprite("tutorialBackdrop2", p).transform;
@@ -116,13 +117,13 @@ public static class Scenes {
 		Transform n = Panel("newUi", ui);
 		g.newUi = n;
 		g.unitButtonsPanel = Obj("unitButtonsPanel", n);
-		g.unitPanelButtonIcon = Sprite("icon", Send(Button("buttonUnits", n), go, "showHideUnitButtons").transform);
-		Button<ButtonOrder>("buttonRetreat", n).order = Order.retreat;
-		Button<ButtonOrder>("buttonHold", n).order = Order.hold;
-		Button<ButtonOrder>("buttonAdvance", n).order = Order.advance;
-		g.buttonCancel = Send(Button("buttonCancel", n), go, "deselectAllUnitsResetShadow").transform;
+		g.unitPanelButtonIcon = Sprite("icon", Send(Send(Button("buttonUnits", n), go, "showHideUnitButtons"), go, "buttonPressed").transform);
+		Send(Button<ButtonOrder>("buttonRetreat", n), go, "buttonPressed").order = Order.retreat;
+		Send(Button<ButtonOrder>("buttonHold", n), go, "buttonPressed").order = Order.hold;
+		Send(Button<ButtonOrder>("buttonAdvance", n), go, "buttonPressed").order = Order.advance;
+		g.buttonCancel = Send(Send(Button("buttonCancel", n), go, "deselectAllUnitsResetShadow"), go, "buttonPressed").transform;
 		g.buttonCancel.gameObject.SetActive(false);
-		g.resourceUpgradeIcon = Sprite("icon", Send(Button("buttonUpgrade", n), go, "buttonUpgradeResourceStructure").transform);
+		g.resourceUpgradeIcon = Sprite("icon", Send(Send(Button("buttonUpgrade", n), go, "buttonUpgradeResourceStructure"), go, "buttonPressed").transform);
 
 		p = Panel("panelPause", ui);
 		g.panelPause = p.GetComponent<UIPanel>();
@@ -326,7 +327,7 @@ public static class Scenes {
 		// the twelve unit buttons: the six kinds, then their heroes
 		g.unitButtons = new UIButton[12];
 		for (int i = 0; i < 12; i++) {
-			UIButton b = Button(unitTypes[i % 6] + (i < 6 ? "" : "Hero"), g.unitButtonsPanel.transform);
+			UIButton b = Send(Button(unitTypes[i % 6] + (i < 6 ? "" : "Hero"), g.unitButtonsPanel.transform), g.gameObject, "buttonPressed");
 			ButtonSelectUnit s = b.gameObject.AddComponent<ButtonSelectUnit>();
 			s.unitType = unitTypes[i % 6];
 			s.level = i < 6 ? 1 : 2;

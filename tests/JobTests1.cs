@@ -147,6 +147,18 @@ public class JobTests1 {
 		G.Do("select popupDifficulty Easiest (Adaptive)");
 		Assert.Equal(0.68f, PlayerPrefs.GetFloat("AIScaleFactor"), 4);
 		Assert.Equal("Easiest (Adaptive)", PlayerPrefs.GetString("prevDifficulty"));
+
+		// a restart: the program writes the prefs when its input ends and reads them back at its start
+		string file = System.IO.Path.GetTempFileName();
+		foreach (string input in new[] { "wait 3\ncheck checkboxMusic off\ncheck checkboxMute on\n", "wait 3\n" }) {
+			G.Boot();
+			System.Console.SetIn(new System.IO.StringReader(input));
+			Host.Main(new[] { file });
+		}
+		Engine.output = null;
+		Assert.Equal(0, PlayerPrefs.GetInt("music"));
+		Assert.Equal(1, PlayerPrefs.GetInt("muted"));
+		Assert.Equal(0f, AudioListener.volume);
 	}
 
 	static string Btn(string unit, string part = null) => "newUi/unitButtonsPanel/" + unit + (part == null ? "" : "/" + part);
@@ -310,10 +322,8 @@ public class JobTests1 {
 		Assert.Same(sd.unitShadow, Shadow(b));
 
 		// a two-touch box around a selects it alone; retreat reaches it only
-		Vector2 p = Screen2(a), off = new Vector2(120, 120);
-		Input.SetTouches(new Touch(p - off, TouchPhase.Moved), new Touch(p + off, TouchPhase.Moved));
-		Engine.Step();
-		Engine.Step();
+		Vector2 p = Screen2(a);
+		G.Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "box {0} {1} {2} {3}", p.x - 120, p.y - 120, p.x + 120, p.y + 120));
 		Assert.Equal(new[] { a.mCtrl }, G.Game.selectedUnits);
 		float az = a.transform.position.z, bz = b.transform.position.z;
 		G.Do("click newUi/buttonRetreat", "wait 1");
@@ -400,7 +410,7 @@ public class JobTests1 {
 		Assert.Equal("25/s", G.Text("labelEnergyRate"));
 		float e = G.Game.energy[0];
 		G.Do("click buttonUpgrade");
-		Assert.InRange(e - G.Game.energy[0], 199, 200);
+		Assert.InRange(e - G.Game.energy[0], 193, 200);	// less the income while the button is held
 		G.Do("wait 0.2");
 		Assert.Equal(2, bases[0].mCtrl.level);
 		Assert.Equal(2, bases.Count(u => u.mCtrl.level == 2));

@@ -81,8 +81,9 @@ public class JobTests2 {
 		G.Level("wsdA", 1);
 		Transform cam = Camera.main.transform;
 		Assert.Equal(new Vector3(0, 30, -12), cam.position);
-		G.Do("drag 0 -100");	// 100 px up at 720 high: 15 units ahead
+		G.Do("drag 0 -100");	// 100 px up at 720 high: 15 units ahead; its release recruits nothing
 		Assert.Equal(3, cam.position.z, 2);
+		Assert.Empty(Units(1));
 		G.Do("drag -4000 -4000");	// x to xMax-5, z to zMax-15
 		Assert.Equal(new Vector3(15, 30, 55), cam.position);
 		G.Do("drag 4000 4000");
@@ -92,14 +93,16 @@ public class JobTests2 {
 		Assert.Equal(14.68f, cam.position.y, 2);
 		G.Do("click buttonZoomIn");
 		Assert.Equal(14.68f, cam.position.y, 2);
+		Assert.Empty(Units(1));	// a button's own release is no tap, and the next tap recruits
+		G.Do("wait 0.2", "tap 640 360");
+		Assert.Single(Units(1));
 		// the wheel zooms out while below 40 high; the depth bounds follow the zoom
-		for (int i = 0; i < 5; i++) { Input.scrollWheel = -1; Engine.Step(); }
+		for (int i = 0; i < 5; i++) G.Do("wheel -1");
 		Assert.Equal(45.32f, cam.position.y, 2);
 		Assert.Equal(-30, G.Game.zoom);
 		G.Do("drag 0 -4000");
 		Assert.Equal(37, cam.position.z, 2);
-		Input.scrollWheel = 1;
-		Engine.Step();
+		G.Do("wheel 1");
 		Assert.Equal(37.66f, cam.position.y, 2);
 	}
 
@@ -139,13 +142,13 @@ public class JobTests2 {
 	[Fact]
 	public void Hints_once_per_install_force_always_level_hint_on_first_play_ok_restores() {
 		G.Level("wsdA", 2, 3, true, SeenHints);
-		G.Do("click buttonFastForward", "click buttonFastForward", "wait 3");
+		G.Do("click buttonFastForward", "wait 3");
 		Assert.True(G.Active("panelHint"));
 		Assert.StartsWith("Factories you capture", G.Text("hintLabel"));
 		Assert.Equal(0, Time.timeScale);
 		G.Do("click hintButton");
 		Assert.False(G.Active("panelHint"));
-		Assert.Equal(0.5f, Time.timeScale);
+		Assert.Equal(2, Time.timeScale);
 		Assert.True(G.Active("newUi"));
 		// once per install: the order buttons' hint
 		G.Do("click buttonHold");
@@ -160,7 +163,7 @@ public class JobTests2 {
 		Assert.True(G.Active("panelHint"));
 		G.Do("click hintButton");
 		// a notification hides after its time
-		G.Do("click buttonFastForward", "wait 0.2", "tap 640 360");	// at normal speed again
+		G.Do("click buttonFastForward", "click buttonFastForward", "wait 0.2", "tap 640 360");	// at normal speed again
 		Assert.True(G.Active("labelNotification"));
 		Assert.Equal("-100", G.Text("labelNotification"));
 		G.Do("wait 1.6");
