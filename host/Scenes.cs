@@ -175,7 +175,7 @@ public static class Scenes {
 		g.helpPanelAdvanced = Panel("helpPanelAdvanced", g.helpPanel);
 		g.helpPanelUnits = Panel("helpPanelUnits", g.helpPanel);
 		foreach (Transform page in new[] { g.helpPanelBasics, g.helpPanelAdvanced, g.helpPanelUnits }) {
-			string name = page.name.Substring(9);
+			string name = page.name.Substring("helpPanel".Length);
 			Send(Show(Show(Button("button" + name, g.helpPanelMain), page, true), g.helpPanelMain, false), go, "showHelp" + name);
 		}
 		foreach (Transform page in new[] { g.helpPanelMain, g.helpPanelBasics, g.helpPanelAdvanced, g.helpPanelUnits })

@@ -409,7 +409,9 @@ public class JobTests1 {
 		Assert.Equal("-200", G.Text("labelNotification"));
 		Assert.Equal("25/s", G.Text("labelEnergyRate"));
 		float e = G.Game.energy[0];
+		G.Game.notificationLabel.text = "";
 		G.Do("click buttonUpgrade");
+		Assert.Equal("-200", G.Text("labelNotification"));	// its cost exactly
 		Assert.InRange(e - G.Game.energy[0], 193, 200);	// less the income while the button is held
 		G.Do("wait 0.2");
 		Assert.Equal(2, bases[0].mCtrl.level);
