@@ -17,6 +17,8 @@ public partial class GameScript : MonoBehaviour
 	public void unpause() {
 		panelPause.gameObject.SetActive(false);
 		Time.timeScale = 1;
+		// a button that stopped time left its cancelTap unused
+		cancelTap = false;
 		if (conf.levelType != 0) {
 			backButtonAction = BackButtonAction.pause;
 			// UpdateSafe hid it while time stood still
@@ -235,6 +237,7 @@ public partial class GameScript : MonoBehaviour
 	public void hintButtonPressed() {
 		panelHint.gameObject.SetActive(false);
 		Time.timeScale = timeScaleBeforeHint;
+		cancelTap = false;
 		// UpdateSafe hid it while the hint stopped time
 		if (Time.timeScale > 0 && conf.levelType != 0 && tutorialStep == 0 && newUi) {
 			newUi.gameObject.SetActive(true);

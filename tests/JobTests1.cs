@@ -359,6 +359,9 @@ public class JobTests1 {
 		G.Do("click hintButton");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(G.Active(Btn("sniper", "lockedIcon")));
+		G.Game.energy[0] = 1000;
+		G.Do("wait 0.2", "tap 640 360");	// the button's unused cancelTap eats no later tap
+		Assert.Single(Units(1));
 
 		PlayerPrefs.SetInt("unlockPoints", 3);
 		G.Do("wait 0.2", "click " + Btn("sniper"));
