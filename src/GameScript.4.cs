@@ -455,17 +455,6 @@ public partial class GameScript : MonoBehaviour
 		foreach (GameUnit gu in GameUnit.mList) {
 			GameShip gs = (GameShip) gu;
 			if (gs.team != 2) {
-				// z is still zMax here, because the spawn-point loop below has not run yet.
-				if (gs.transform.position.z > z + 10) {
-					unitsBehindFrontLine++;
-					if (targetBehindFronLineAI == null) {
-						targetBehindFronLineAI = gs;
-					}
-					if (gs.mCtrl.unitType == "building") {
-						unitsBehindFrontLine++;
-						targetBehindFronLineAI = gs;//force target the buildings
-					}
-				}
 				// When no difficulty is stored, the default of 3 enables target picking.
 				if (PlayerPrefs.GetInt("newDifficulty",3) > 2) {//medium+ difficulty
 					//we are going to pick only one thing out there to target
@@ -532,6 +521,23 @@ public partial class GameScript : MonoBehaviour
 						if (aiTarget.transform.position.z < gs.transform.position.z + 6) {//only if there are targets behind the enemy
 							z = gs.transform.position.z - 6;
 						}
+					}
+				}
+			}
+		}
+
+		// counted against the front line that the spawn points set
+		foreach (GameUnit gu in GameUnit.mList) {
+			GameShip gs = (GameShip) gu;
+			if (gs.team != 2) {
+				if (gs.transform.position.z > z + 10) {
+					unitsBehindFrontLine++;
+					if (targetBehindFronLineAI == null) {
+						targetBehindFronLineAI = gs;
+					}
+					if (gs.mCtrl.unitType == "building") {
+						unitsBehindFrontLine++;
+						targetBehindFronLineAI = gs;//force target the buildings
 					}
 				}
 			}

@@ -78,9 +78,9 @@ public class RuleTests {
 		mortar.transform.position = new Vector3(0, 0, 75);	// a target behind its bases: it spawns from the back
 		Assert.Equal(70, (float)Call("findSpawnZForAIWarSD", new object[] { null }));
 		mortar.transform.position = new Vector3(0, 0, 35);
-		JobTests2.Bases(1)[0].transform.position = new Vector3(0, 0, 81);	// the player's structure behind its line
+		JobTests2.Bases(1)[0].transform.position = new Vector3(0, 0, 75);	// the player's structure behind its line (62 + 10)
 		Assert.Equal(70, (float)Call("findSpawnZForAIWarSD", new object[] { null }));
-		Assert.Equal(81, G.Get<GameShip>(G.Game, "targetBehindFronLineAI").transform.position.z);
+		Assert.Equal(75, G.Get<GameShip>(G.Game, "targetBehindFronLineAI").transform.position.z);
 		JobTests2.Bases(1)[0].transform.position = new Vector3(-8, 0, 2);
 		PlayerPrefs.SetInt("newDifficulty", 2);	// easy: no target, no forward spawn
 		Assert.Equal(70, (float)Call("findSpawnZForAIWarSD", new object[] { null }));
