@@ -59,7 +59,7 @@ public partial class GameScript : MonoBehaviour
             if (PlayerPrefs.GetString("skirmishSizeString") == "medium")
             {
                 conf.xRange = 55;
-                conf.zMax = 70;
+                conf.zMax = 140;
             }
             if (PlayerPrefs.GetString("skirmishSizeString") == "large")
             {

@@ -230,7 +230,7 @@ public partial class GameScript : MonoBehaviour {
 			}
 
 			firstWorldGuide1.position = new Vector3( xMin - 2.3f, firstWorldGuide1.position.y, firstWorldGuide1.position.z);
-			firstWorldGuide2.position = new Vector3( xMax + 2.3f, firstWorldGuide1.position.y, firstWorldGuide1.position.z);
+			firstWorldGuide2.position = new Vector3( xMax + 2.3f, firstWorldGuide2.position.y, firstWorldGuide2.position.z);
 		
 			//unlock soldiers for use in later levels!
 			PlayerPrefs.SetInt("unitUnlocked0", 1);
@@ -311,7 +311,7 @@ public partial class GameScript : MonoBehaviour {
 				
 				PlayerPrefs.SetInt("levelsPlayedfirst", 0);
 				PlayerPrefs.SetInt("levelsPlayedstyx", 0);
-				PlayerPrefs.SetInt("levelsPlayeddsea", 0);
+				PlayerPrefs.SetInt("levelsPlayedsea", 0);
 				PlayerPrefs.SetInt("levelsPlayedW3", 0);
 				PlayerPrefs.SetInt("levelsPlayedW4", 0);
 				PlayerPrefs.SetInt("levelsPlayedW5", 0);
@@ -499,7 +499,7 @@ public partial class GameScript : MonoBehaviour {
 			Debug.Log(worldName);
 			
 			// The unlock prompt is shown once, and only when exactly 2 unlock points exist and the
-			// second unit is still locked. Random levels are excluded.
+			// second unit is still locked. The skirmish ("wsdrand"), which unlocks every unit, is excluded.
 			if (unlockUnitPrompt != null && PlayerPrefs.GetInt("shownUnlockPrompt", 0) == 0 && PlayerPrefs.GetInt("unlockPoints", 0) == 2 && unitUnlocked != null && unitUnlocked.Length > 1 && !unitUnlocked[1] && levelPrefix != "wsdrand") {
 				PlayerPrefs.SetInt("shownUnlockPrompt", 1);
 				unlockUnitPrompt.gameObject.SetActive(true);
@@ -731,16 +731,14 @@ public partial class GameScript : MonoBehaviour {
 				do {
 					x = Random.Range(0.0f, conf.xRange * 2 - 16) - conf.xRange + 8;
 					z = Random.Range(12, conf.zMax - 16);
-					randAttempt++;
-				} while (randAttempt < 20 && 
-						 (	distToClosestShipController(new Vector3(x, 0, z)) < 19 || //don't stomp a shipyard
+				} while ((	distToClosestShipController(new Vector3(x, 0, z)) < 19 || //don't stomp a shipyard
 							(Mathf.Abs(z - rand.shipyards[0].position.z) < 16 && Mathf.Abs(z - rand.shipyards[0].position.z) > 1) || //give AI room to attack near shipyard
 							(Mathf.Abs(z - rand.shipyards[1].position.z) < 16 && Mathf.Abs(z - rand.shipyards[1].position.z) > 1)   //give player room to attack near shipyard
-						 )
+						 ) && ++randAttempt < 20
 				);
 					
-				// Once the counter reaches 20 the object is treated as unplaceable and removed the
-				// same way as a dropped object.
+				// The counter reaches 20 only when all 20 spots were rejected; the object is then
+				// treated as unplaceable and removed the same way as a dropped object.
 				if (randAttempt == 20)
 				{ //out of radnom location attempts, kill the element
 					obj.position = new Vector3(1000, obj.position.y, 0);

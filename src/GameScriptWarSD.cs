@@ -662,7 +662,7 @@ public int debugBreakOnId = 0;
         // The point check is not repeated here; the cost is subtracted from the saved points as
         // they stand now.
         PlayerPrefs.SetInt("unlockPoints", PlayerPrefs.GetInt("unlockPoints", 0) - unitUnlockCosts[unitBeingUnlocked]);
-        unitUnlocked[unitBeingUnlocked] = false;
+        unitUnlocked[unitBeingUnlocked] = true;
         PlayerPrefs.SetInt("unitUnlocked" + unitBeingUnlocked, 1);
         // Rebuilds the buttons from the saved flags, which also reloads unitUnlocked from
         // PlayerPrefs.

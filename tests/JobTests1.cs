@@ -200,7 +200,7 @@ public class JobTests1 {
 
 		// each skirmish size from the menu's front-end gives its extents
 		var sizes = new Dictionary<string, Vector2> { { "small", new Vector2(20, 70) }, { "wide", new Vector2(55, 70) },
-			{ "narrow", new Vector2(20, 210) }, { "medium", new Vector2(55, 70) }, { "large", new Vector2(55, 210) } };
+			{ "narrow", new Vector2(20, 210) }, { "medium", new Vector2(55, 140) }, { "large", new Vector2(55, 210) } };
 		foreach (var s in sizes) {
 			G.Menu(() => { PlayerPrefs.SetInt("levelsUnlockedfirst", 1); PlayerPrefs.SetInt("levelsPlayedwsdA", 1); });
 			G.Do("click buttonSkirmish", "click panelSkirmish/" + s.Key, "wait 0.5");
